@@ -8,6 +8,7 @@ using Microsoft.JSInterop;
 namespace VelvoVel.Client.Pages
 {
     [Route("/")]
+    [Route("/login")]
     public partial class Login
     {
 
