@@ -455,7 +455,7 @@ public class Componenten : ComponentBase
         AddPropertyColumn<WTBComponentDto, string>(builder, 0, c => c.ComponentNo, true, "Component nr.",
             SearchBox("Component nr", wtbCompFilter, value => wtbCompFilter = value));
         AddPropertyColumn<WTBComponentDto, string>(builder, 1, c => c.Locatienummer, true,
-            columnOptions: SearchBox("Component nr", wtbCompLocatieFilter, value => wtbCompLocatieFilter = value));
+            columnOptions: SearchBox("Locatie nr", wtbCompLocatieFilter, value => wtbCompLocatieFilter = value));
         AddPropertyColumn<WTBComponentDto, string>(builder, 2, c => c.KlantNummer, true,
             columnOptions: SearchBox("Klant nr", wtbCompKlantnrFilter, value => wtbCompKlantnrFilter = value));
         AddPropertyColumn<WTBComponentDto, string>(builder, 3, c => c.Klant, true,
