@@ -39,19 +39,24 @@ namespace VelvoVel.Client.Pages
         {
             // Shows the spinner until the attempt ends, whether it succeeds or fails.
             loginExecute = true;
-            await loginService.Login(user);
-            AuthenticationState authenticationState = await AuthStateProvider.GetAuthenticationStateAsync();
-            if(authenticationState.User.Identity != null && authenticationState.User.Identity.IsAuthenticated)
+            try
             {
-                NavigationManager.NavigateTo("/componenten", false, false);
-            } else
-            {
-                validLogin = false;
-                // Set only after a failed attempt, so the error text stays hidden on first render.
-                touched = true;
+                await loginService.Login(user);
+                AuthenticationState authenticationState = await AuthStateProvider.GetAuthenticationStateAsync();
+                if(authenticationState.User.Identity != null && authenticationState.User.Identity.IsAuthenticated)
+                {
+                    NavigationManager.NavigateTo("/componenten", false, false);
+                } else
+                {
+                    validLogin = false;
+                    // Set only after a failed attempt, so the error text stays hidden on first render.
+                    touched = true;
+                }
             }
-
-            loginExecute = false;
+            finally
+            {
+                loginExecute = false;
+            }
         }
     }
 }

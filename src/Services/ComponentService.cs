@@ -1,5 +1,6 @@
 using System.Net.Http;
 using System.Net.Http.Json;
+using System.Text.Json;
 using System.Threading.Tasks;
 using System.Collections.Generic;
 using VelvoVel.Shared.Models;
@@ -21,14 +22,21 @@ namespace VelvoVel.Client.Services
         /// </summary>
         public async Task<bool> AddComponent(ComponentDto dto)
         {
-            var response = await _http.PostAsJsonAsync("component", dto);
-            if (response != null)
+            try
             {
-                ReturnDto<string>? returnDto = await response.Content.ReadFromJsonAsync<ReturnDto<string>>();
-                if (returnDto != null && !returnDto.error)
+                var response = await _http.PostAsJsonAsync("component", dto);
+                if (response != null)
                 {
-                    return true;
+                    ReturnDto<string>? returnDto = await response.Content.ReadFromJsonAsync<ReturnDto<string>>();
+                    if (returnDto != null && !returnDto.error)
+                    {
+                        return true;
+                    }
                 }
+            }
+            catch (Exception e) when (e is HttpRequestException or JsonException or TaskCanceledException)
+            {
+                // A failed request, or a body that isn't the expected JSON, is a failed save.
             }
             return false;
         }

@@ -5,6 +5,7 @@ using Microsoft.AspNetCore.Components.Forms;
 using Microsoft.AspNetCore.Components.Web;
 using Microsoft.JSInterop;
 using System.Net.Http.Json;
+using System.Text.Json;
 
 namespace VelvoVel.Client.Services
 {
@@ -30,13 +31,20 @@ namespace VelvoVel.Client.Services
 
             string accessToken = "";
 
-            // The outcome comes from the body's error flag, not from the HTTP status.
-            ReturnDto<AuthResponseDto>? returnDto = await (await httpClient.PostAsJsonAsync("/auth/login", user)).Content.ReadFromJsonAsync<ReturnDto<AuthResponseDto>>();
-
-            if (returnDto != null && !returnDto.error)
+            try
             {
-                accessToken = returnDto.data.Token;
-                await _storageService.SetItem("token", accessToken);
+                // The outcome comes from the body's error flag, not from the HTTP status.
+                ReturnDto<AuthResponseDto>? returnDto = await (await httpClient.PostAsJsonAsync("/auth/login", user)).Content.ReadFromJsonAsync<ReturnDto<AuthResponseDto>>();
+
+                if (returnDto != null && !returnDto.error)
+                {
+                    accessToken = returnDto.data.Token;
+                    await _storageService.SetItem("token", accessToken);
+                }
+            }
+            catch (Exception e) when (e is HttpRequestException or JsonException or TaskCanceledException)
+            {
+                // A failed request, or a body that isn't the expected JSON, is a failed login.
             }
         }
 

@@ -1,6 +1,9 @@
+using System.Net;
+using System.Text;
 using Bunit;
 using Microsoft.Extensions.DependencyInjection;
 using VelvoVel.Client.Services;
+using VelvoVel.Shared.Models;
 using VelvoVel.Shared.Models.Users;
 
 namespace VelvoVel.Client.Tests
@@ -44,13 +47,28 @@ namespace VelvoVel.Client.Tests
         }
 
         [Fact]
-        public async Task ComponentCallsWithoutSignIn_YieldEmptyLists()
+        public void ServerErrorWithAnHtmlBody_ShowsTheRedTextAndStopsTheSpinner()
+        {
+            Services.AddScoped(sp => new HttpClient(new BadGateway()) { BaseAddress = new Uri("http://localhost/") });
+            var app = RenderApp();
+
+            SignIn(app, "beheerder@galverel.test", "Beheer123!");
+
+            app.WaitForAssertion(() => Assert.Contains("Login niet geldig. Probeer opnieuw!", app.Markup));
+            Assert.Empty(app.FindAll(".login-spinner"));
+            Assert.Empty(storage.Items);
+        }
+
+        [Fact]
+        public async Task ComponentCallsWithoutSignIn_YieldEmptyListsAndNoSave()
         {
             await Services.GetRequiredService<LoginService>().Login(new LoginDto());
             var components = Services.GetRequiredService<IComponentService>();
 
             Assert.Empty(await components.GetAllComponents());
             Assert.Empty(await components.GetAllActiveWTBComponents());
+            // The refusal comes as a 401 with an empty body.
+            Assert.False(await components.AddComponent(new ComponentDto { ComponentNo = "NIEUW-1" }));
         }
 
         [Fact]
@@ -98,6 +116,12 @@ namespace VelvoVel.Client.Tests
             await app.Find(".navbar-toggler").ClickAsync(new());
             Assert.DoesNotContain("collapse", app.Find(".nav-scrollable").ClassList);
             Assert.Equal("componenten", app.Find(".nav-scrollable a[href]").GetAttribute("href"));
+        }
+
+        private class BadGateway : HttpMessageHandler
+        {
+            protected override Task<HttpResponseMessage> SendAsync(HttpRequestMessage request, CancellationToken cancellationToken) =>
+                Task.FromResult(new HttpResponseMessage(HttpStatusCode.BadGateway) { Content = new StringContent("<html>502 Bad Gateway</html>", Encoding.UTF8, "text/html") });
         }
     }
 }

@@ -9,7 +9,7 @@ namespace VelvoVel.Client.Shared.Components
     /// Pager for a QuickGrid PaginationState that shows the total item count, "Pagina x van y", and
     /// first, previous, next and last buttons.
     /// </summary>
-    public class CustomPaginator : ComponentBase
+    public class CustomPaginator : ComponentBase, IDisposable
     {
         /// <summary>
         /// Must be set by the parent. It is dereferenced on every render and in OnInitializedAsync.
@@ -104,9 +104,13 @@ namespace VelvoVel.Client.Shared.Components
         {
             // The grid updates the total count after loading data, and that change does not
             // re-render this component by itself. Re-rendering on the event keeps the count and
-            // button states current. The handler is never removed.
-            PaginationState.TotalItemCountChanged += (sender, eventArgs) => StateHasChanged();
+            // button states current. The handler is removed again in Dispose.
+            PaginationState.TotalItemCountChanged += OnTotalItemCountChanged;
         }
+
+        private void OnTotalItemCountChanged(object? sender, int? eventArgs) => StateHasChanged();
+
+        public void Dispose() => PaginationState.TotalItemCountChanged -= OnTotalItemCountChanged;
         /// <summary>
         /// To first page van de paginator
         /// </summary>
