@@ -103,8 +103,7 @@ namespace VelvoVel.Client.Shared
             await base.OnInitializedAsync();
             // This reads the authentication state once, at first render. The stored user is not
             // refreshed when that state changes later.
-            AuthenticationState user2 = await AuthStateProvider.GetAuthenticationStateAsync();
-            user = user2.User;
+            user = (await AuthStateProvider.GetAuthenticationStateAsync()).User;
         }
 
 
@@ -123,7 +122,7 @@ namespace VelvoVel.Client.Shared
         {
             // Logout must finish before navigating, so the login page sees the signed-out state.
             await LoginService.Logout();
-            AuthenticationState user2 = await AuthStateProvider.GetAuthenticationStateAsync();
+            await AuthStateProvider.GetAuthenticationStateAsync();
             // The relative "login" path resolves against the base address, without a full page
             // reload.
             NavigationManager.NavigateTo("login", forceLoad: false);
