@@ -28,9 +28,6 @@ namespace VelvoVel.Client.Services
         /// </summary>
         public async Task Login(LoginDto user)
         {
-
-            string accessToken = "";
-
             try
             {
                 // The outcome comes from the body's error flag, not from the HTTP status.
@@ -38,8 +35,7 @@ namespace VelvoVel.Client.Services
 
                 if (returnDto != null && !returnDto.error)
                 {
-                    accessToken = returnDto.data.Token;
-                    await _storageService.SetItem("token", accessToken);
+                    await _storageService.SetItem("token", returnDto.data.Token);
                 }
             }
             catch (Exception e) when (e is HttpRequestException or JsonException or TaskCanceledException)
